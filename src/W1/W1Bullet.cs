@@ -57,8 +57,8 @@ namespace W1 {
     }
     IEnumerator Wait(){
       yield return WaitTime;
-      gameObject.SetActive(false);
       W1World.Hit(Trans.position,true);
+      gameObject.SetActive(false);
     }
   }
 }

@@ -128,6 +128,7 @@ namespace W1 {
       Trans.position=new Vector3(position.x+Offset,position.y+Height,Follow.position.z-Distance);
       Trans.rotation=Quaternion.identity;
     }
+    public void SetMode(W1FollowMode mode){ SetMode((int)mode,false); }
     public void SetMode(int mode,bool trans){
       switch(mode){
         case 1:Move=CamFollow;break;

@@ -44,7 +44,7 @@ namespace W1 {
           // Real time is used, so the cooldown ignores timeScale.
           if (Time.realtimeSinceStartup - LastShot > ShootInterval && Vector3.Dot(Vector3.back, dir.normalized) > 0.998f) {
             if (hit.collider.CompareTag("Player")) {
-              GameObject bu = AntiBullets.Get(spos);
+              GameObject bu = AntiBullets.Get(spos, Quaternion.identity);
 
               // An empty pool can return nothing. LastShot then stays unchanged and the shot is
               // retried next frame.

@@ -394,7 +394,7 @@ namespace W1 {
 		/// Points above zero award score and combos; every call also deflects rigidbodies within
 		/// radius.
 		/// </summary>
-		static public void Explode(Vector3 pos, float radius, int points, int rb, int id) {
+		static public void Explode(Vector3 pos, float radius, int points = 0, int rb = 0, int id = 0) {
 			Instance._Explode(pos, radius, points, rb, id);
 		}
 
@@ -546,7 +546,7 @@ namespace W1 {
 			ExplosionLevel--;
 		}
 
-		static public void Hit(Vector3 pos, bool sp, Transform tr) {
+		static public void Hit(Vector3 pos, bool sp, Transform tr = null) {
 			Instance.Hits.Get(pos, Quaternion.identity, sp, tr);
 		}
 
