@@ -83,7 +83,7 @@ namespace Example {
         }
 
         /// <summary>Each active object under path (all when empty): its path, position, and the text,
-        /// colour, fill, value, light or last trigger that it carries.</summary>
+        /// colour, fill, value, light or last trigger that it carries, with its rotation and scale where set.</summary>
         public static string Show(string path) {
             var sb = new StringBuilder();
             if (path.Length == 0) {
@@ -98,7 +98,10 @@ namespace Example {
 
         static void Show(GameObject go, string path, StringBuilder sb) {
             if (!go.activeInHierarchy) return;
-            sb.Append(path).Append(' ').Append(go.transform.position);
+            var tr = go.transform;
+            sb.Append(path).Append(' ').Append(tr.position);
+            if (Quaternion.Dot(tr.rotation, Quaternion.identity) < 0.99999f) sb.Append(" rot=").Append(tr.eulerAngles);
+            if (tr.lossyScale != Vector3.one) sb.Append(" scale=").Append(tr.lossyScale);
             if (go.GetComponent<Text>() is Text t)
                 sb.Append(" text=\"").Append(t.text.Replace("\r", "").Replace("\n", "\\n")).Append("\" color=").Append(t.color);
             if (go.GetComponent<Image>() is Image im)

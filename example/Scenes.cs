@@ -66,7 +66,16 @@ namespace Example {
                 (Rock<W1Obstacle>("BigRock", prefabs, 8, 0, 3, 2, W1GravitonType.Free), 6),
                 (Rock<W1Obstacle>("Barrier", prefabs, 6, 3, 2, 1, W1GravitonType.Barrier), 4),
                 (Rock<W1Obstacle>("Comet", prefabs, 4, 6, 1, 1, W1GravitonType.Free, true), 4));
-            world.Enemies = Pool("Enemies", (Rock<W1Enemy>("Enemy", prefabs, 9, 0, 2, 2, W1GravitonType.Free, true, 0.8f), 4));
+            // Enemies are placed at scale 1, which keeps the speed, points and length that they carry;
+            // they steer by themselves, so gravity does not push them.
+            var enemy = Rock<W1Enemy>("Enemy", prefabs, 9, 0, 2, 2, W1GravitonType.Free, true, 0.8f);
+            enemy.GetComponent<W1Graviton>().ApplyForce = false;
+            enemy.GetComponent<W1Graviton>().Velocity = 4;
+            enemy.GetComponent<W1Graviton>().InitialDirection = new Vector3(0, 0, -4);
+            enemy.GetComponent<W1Enemy>().Points = 60;
+            enemy.GetComponent<W1Enemy>().Length = 2;
+            enemy.GetComponent<W1Enemy>().ExplosionRadius = 1;
+            world.Enemies = Pool("Enemies", (enemy, 4));
             var point = Obj("TutorialPoint", prefabs, typeof(SphereCollider), typeof(W1TutorialRecyclable), typeof(MeshRenderer));
             point.GetComponent<SphereCollider>().isTrigger = true;
             point.GetComponent<SphereCollider>().radius = 2;
@@ -248,7 +257,7 @@ namespace Example {
             cam.tag = "MainCamera";
             cam.transform.position = new Vector3(0, 0, -60);
             Obj("Gravity", null, typeof(W1UniversalGravity));
-            var planet = Body("Planet", Vector3.zero, 100, 0);
+            var planet = Body("Planet", Vector3.zero, 10, 0);
             planet.AddComponent<W1Spinner>().Speed = new Vector3(0, 20, 0);
             var moon = Obj("Moon", null, typeof(W1FixedLink)).GetComponent<W1FixedLink>();
             moon.Center = planet.transform;
