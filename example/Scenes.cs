@@ -60,7 +60,7 @@ namespace Example {
             world.Hits = Pool("Hits", (Blast("Hit", prefabs, 0.4f), 30));
             var mark = Obj("LandMark", prefabs, typeof(W1LandMark), typeof(Animator));
             Label("Label", mark.transform);
-            world.LandMarks = Pool("LandMarks", (mark, 10));
+            world.LandMarks = Pool("LandMarks", (mark, 20));
             world.Obstacles = Pool("Obstacles",
                 (Rock<W1Obstacle>("Rock", prefabs, 7, 0, 1, 1, W1GravitonType.Free), 10),
                 (Rock<W1Obstacle>("BigRock", prefabs, 8, 0, 3, 2, W1GravitonType.Free), 6),
