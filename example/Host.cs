@@ -44,8 +44,9 @@ namespace Example {
                     case "axis": Input.SetAxis(w[1], Num(w[2])); return "";
                     case "tilt": Input.acceleration = new Vector3(Num(w[1]), Num(w[2]), Num(w[3])); return "";
                     case "click":
-                        if (Array.IndexOf(Buttons, w[1]) < 0) return "no button " + w[1] + "\n";
-                        typeof(W1UI).GetMethod(w[1]).Invoke(UnityEngine.Object.FindObjectOfType<W1UI>(), null);
+                        var ui = UnityEngine.Object.FindObjectOfType<W1UI>();
+                        if (Array.IndexOf(Buttons, w[1]) < 0 || ui == null) return "no button " + w[1] + "\n";
+                        typeof(W1UI).GetMethod(w[1]).Invoke(ui, null);
                         return "";
                     case "toggle": return With<Toggle>(Rest(1, 0), t => t.isOn = true);
                     case "slide": return With<Slider>(Rest(1, 1), s => s.value = Num(w[^1]));
@@ -56,6 +57,9 @@ namespace Example {
                 }
             } catch (Exception e) when (e is IndexOutOfRangeException || e is FormatException) {
                 return "usage: " + w[0] + " needs other arguments\n";
+            } catch (Exception e) {
+                // As the engine does, a script's exception is reported and the game goes on.
+                return "exception: " + (e.InnerException ?? e).Message + "\n";
             }
             return "unknown command " + w[0] + "\n";
         }
