@@ -12,7 +12,7 @@ namespace UnityEngine {
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         static readonly List<Routine> Routines = new List<Routine>();
         static readonly List<GameObject> Doomed = new List<GameObject>();
-        static readonly Dictionary<(Type, string), MethodInfo> Methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string), (MethodInfo, bool)> Methods = new Dictionary<(Type, string), (MethodInfo, bool)>();
         static bool building, endPhase;
         static int frame;
         static double fixedTime;
@@ -204,15 +204,17 @@ namespace UnityEngine {
         /// with arg when it takes one.</summary>
         internal static void Send(MonoBehaviour m, string name, object arg = null) {
             var type = m.GetType();
-            if (!Methods.TryGetValue((type, name), out var mi)) {
+            if (!Methods.TryGetValue((type, name), out var found)) {
+                MethodInfo mi = null;
                 for (var t = type; mi == null && t != typeof(MonoBehaviour); t = t.BaseType)
                     foreach (var x in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if (x.Name == name && x.GetParameters().Length <= 1) mi = x;
-                Methods[(type, name)] = mi;
+                Methods[(type, name)] = found = (mi, mi != null && mi.GetParameters().Length == 1);
             }
-            if (mi == null) return;
+            var (method, takesArg) = found;
+            if (method == null) return;
             try {
-                mi.Invoke(m, mi.GetParameters().Length == 0 ? null : new[] { arg });
+                method.Invoke(m, takesArg ? new[] { arg } : null);
             } catch (TargetInvocationException e) {
                 Console.Error.WriteLine(e.InnerException);
             }

@@ -72,12 +72,13 @@ namespace UnityEngine {
                         t.rotation = Quaternion.AngleAxis(w.magnitude * dt * 180 / (float) Math.PI, w) * t.rotation;
                 }
             var cols = Active();
+            var bodies = cols.ConvertAll(c => c.attachedRigidbody);
             var now = new HashSet<(Collider, Collider)>();
             var enter = new List<(Collider, Collider)>();
             for (int i = 0; i < cols.Count; i++)
                 for (int j = i + 1; j < cols.Count; j++) {
                     Collider a = cols[i], b = cols[j];
-                    if (a.attachedRigidbody == b.attachedRigidbody) continue;
+                    if (bodies[i] == bodies[j]) continue;
                     float r = a.Radius + b.Radius;
                     if ((a.transform.position - b.transform.position).sqrMagnitude >= r * r) continue;
                     now.Add((a, b));
