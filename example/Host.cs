@@ -1,6 +1,7 @@
 // The host's commands: time, input, the scene's buttons, toggles, slider and pointer events, and
 // `show`, which prints what the screen would show.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using UnityEngine;
@@ -10,10 +11,13 @@ using W1;
 
 namespace Example {
     public static class Host {
-        /// <summary>The scene's buttons: each calls the W1UI method of its name.</summary>
-        static readonly string[] Buttons = {
-            "PlayGame", "Pause", "Exit", "Credits", "CloseCredits", "SavePlayer", "CloseBestScore",
-            "Camera", "InputMenu", "Achievements", "CloseAchievements", "AlternativeFire"
+        /// <summary>The scene's buttons and where each sits: a shown button calls the W1UI method of its name.</summary>
+        static readonly Dictionary<string, string> Buttons = new Dictionary<string, string> {
+            ["PlayGame"] = "UI/Menu/PlayGame", ["Credits"] = "UI/Menu/Credits", ["Achievements"] = "UI/Menu/Achievements",
+            ["Exit"] = "UI/Menu/Exit", ["Camera"] = "UI/Menu/Camera", ["InputMenu"] = "UI/Menu/Input",
+            ["Pause"] = "UI/PlayMode/Pause", ["AlternativeFire"] = "UI/PlayMode/FireButton",
+            ["SavePlayer"] = "UI/GameOver/SaveMeWindow/SavePlayer", ["CloseBestScore"] = "UI/BestScore/CloseBestScore",
+            ["CloseCredits"] = "UI/Credits/CloseCredits", ["CloseAchievements"] = "UI/Achievements/CloseAchievements"
         };
 
         /// <summary>Loads a scene and shows its first frame; touch makes a device with a touch screen and an accelerometer.</summary>
@@ -45,7 +49,8 @@ namespace Example {
                     case "tilt": Input.acceleration = new Vector3(Num(w[1]), Num(w[2]), Num(w[3])); return "";
                     case "click":
                         var ui = UnityEngine.Object.FindObjectOfType<W1UI>();
-                        if (Array.IndexOf(Buttons, w[1]) < 0 || ui == null) return "no button " + w[1] + "\n";
+                        if (!Buttons.TryGetValue(w[1], out var at) || ui == null) return "no button " + w[1] + "\n";
+                        if (Find(at)?.activeInHierarchy != true) return w[1] + " is not shown\n";
                         typeof(W1UI).GetMethod(w[1]).Invoke(ui, null);
                         return "";
                     case "toggle": return With<Toggle>(Rest(1, 0), t => t.isOn = true);

@@ -54,8 +54,8 @@ namespace Example {
 
             var prefabs = Off(Obj("Prefabs", null)).transform;
             world.PlayerPrefab = Player(prefabs);
-            world.Bullets = Pool("Bullets", (Bullet("Bullet", prefabs), 20));
-            world.AntiBullets = Pool("AntiBullets", (Bullet("AntiBullet", prefabs), 10));
+            world.Bullets = Pool("Bullets", (Bullet("Bullet", prefabs, true), 20));
+            world.AntiBullets = Pool("AntiBullets", (Bullet("AntiBullet", prefabs, false), 10));
             world.Explosions = Pool("Explosions", (Blast("Explosion", prefabs, 1f), 6));
             world.Hits = Pool("Hits", (Blast("Hit", prefabs, 0.4f), 30));
             var mark = Obj("LandMark", prefabs, typeof(W1LandMark), typeof(Animator));
@@ -89,7 +89,9 @@ namespace Example {
             var w1ui = ui.GetComponent<W1UI>();
             var t = ui.transform;
             Ui("Splash", t, typeof(Image), typeof(Disabler));
-            Label("ScoreValue", Off(Ui("BestScore", t)).transform);
+            var best = Off(Ui("BestScore", t)).transform;
+            Label("ScoreValue", best);
+            Ui("CloseBestScore", best, typeof(Image));
             var menu = Ui("Menu", t).transform;
             var volume = Ui("Volume", menu).transform;
             var slider = Ui("Slider", volume, typeof(Slider)).GetComponent<Slider>();
@@ -97,8 +99,8 @@ namespace Example {
             slider.maxValue = 0;
             slider.onValueChanged += v => w1ui.SetVolumeLevel();
             Ui("Label", volume, typeof(Text), typeof(TranslateMe)).GetComponent<TranslateMe>().StringId = 1;
-            Ui("Camera", menu, typeof(Image));
-            Ui("Input", menu, typeof(Image));
+            foreach (var n in new[] { "PlayGame", "Credits", "Achievements", "Exit", "Camera", "Input" })
+                Ui(n, menu, typeof(Image));
 
             var over = Off(Ui("GameOver", t)).transform;
             var stats = Ui("Stats", over).transform;
@@ -108,9 +110,12 @@ namespace Example {
             Ui("NewAchievement", stats, typeof(Image));
             var save = Off(Ui("SaveMeWindow", over)).transform;
             Label("CostValue", save);
+            Ui("SavePlayer", save, typeof(Image));
             Ui("Time", save, typeof(Image), typeof(W1TimeSlider)).GetComponent<W1TimeSlider>().FillTime = 2.5f;
 
-            var credits = Ui("Text", Off(Ui("Credits", t)).transform, typeof(Text), typeof(W1UIScroller));
+            var page = Off(Ui("Credits", t)).transform;
+            Ui("CloseCredits", page, typeof(Image));
+            var credits = Ui("Text", page, typeof(Text), typeof(W1UIScroller));
             credits.GetComponent<Text>().text = "Credits";
             var scroll = credits.GetComponent<W1UIScroller>();
             scroll.StartPoint = -1;
@@ -124,11 +129,14 @@ namespace Example {
             stick.GetComponent<DriveStick>().Range = 100;
             Ui("TiltControl", play, typeof(TiltInput)).GetComponent<TiltInput>().Multiplier = 2;
             Ui("FireButton", play, typeof(Image));
+            Ui("Pause", play, typeof(Image));
 
             Choice(t, "CameraSelect", ("Follow", w1ui.CameraFollow), ("OnBoard", w1ui.CameraOnBoard));
             Choice(t, "InputSelect", ("Joystick", w1ui.Joystick), ("Accelerometer", w1ui.Accelerometer));
 
-            var content = Ui("Content", Ui("Viewport", Ui("Scroll View", Off(Ui("Achievements", t)).transform).transform).transform).transform;
+            var missions = Off(Ui("Achievements", t)).transform;
+            Ui("CloseAchievements", missions, typeof(Image));
+            var content = Ui("Content", Ui("Viewport", Ui("Scroll View", missions).transform).transform).transform;
             foreach (var n in new[] { "Eraser", "MasterPilot", "Survivor", "Destroyer", "Destroyer2", "Destroyer3", "Smart", "Nerves" })
                 Label("Value", Ui(n, content).transform);
 
@@ -172,11 +180,12 @@ namespace Example {
             return p;
         }
 
-        static GameObject Bullet(string name, Transform prefabs) {
+        /// <summary>The player's rounds are Harmful and damage once; the enemy's anti-bullets are not.</summary>
+        static GameObject Bullet(string name, Transform prefabs, bool harmful) {
             var b = Obj(name, prefabs, typeof(Rigidbody), typeof(SphereCollider), typeof(W1Bullet));
             b.GetComponent<SphereCollider>().radius = 0.2f;
             var bullet = b.GetComponent<W1Bullet>();
-            bullet.Harmful = true;
+            bullet.Harmful = harmful;
             bullet.LifeTime = 2;
             bullet.MaxDamageTime = 1;
             bullet.ExplosionRadius = 1;
