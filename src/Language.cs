@@ -22,7 +22,7 @@ public static class Language {
                 }
             }
         var i = Resources.Load("Text/" + LangId) as TextAsset;
-        var t = System.Text.Encoding.UTF7.GetString(i.bytes);
+        var t = System.Text.Encoding.UTF8.GetString(i.bytes);
         string[] newLines = { "\n\r", "\r\n" };
         // Empty lines are removed, so ids count only non-empty lines.
         LocalText = t.Split(newLines, System.StringSplitOptions.RemoveEmptyEntries);

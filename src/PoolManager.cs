@@ -67,8 +67,8 @@ public class PoolManager : ScriptableObject
 			GameObject o	= Object[i];
 			if(!o.activeInHierarchy) { 
 				// When some instances carry IPoolAvailability, an instance without it leaves a
-				// null entry here.
-				if(Availability == null || Availability[i].IsAvailable()) {
+				// null entry here and is always available.
+				if(Availability == null || Availability[i] == null || Availability[i].IsAvailable()) {
 					o.SetActive(true);
 					Transform tr	= Trans[i];
 					tr.position 	= pos;
@@ -97,7 +97,7 @@ public class PoolManager : ScriptableObject
 		for(int i = 0; i < PoolSize; i++) {
 			o	= Object[ni];
 			if(!o.activeInHierarchy) { 
-				if(Availability == null || Availability[ni].IsAvailable()) {
+				if(Availability == null || Availability[ni] == null || Availability[ni].IsAvailable()) {
 					o.SetActive(true);
 					return ni;
 				}

@@ -30,7 +30,7 @@ public abstract class UniversalRecord {
 	/// padding is trimmed off.
 	/// </summary>
 	public static string ReadFix(BinaryReader rd, int size) { 
-		return Encoding.Unicode.GetString(rd.ReadBytes(size * 2)).Trim();
+		return Encoding.Unicode.GetString(rd.ReadBytes(size * 2)).TrimEnd();
 	}
 
     public abstract void OnLoad(BinaryReader rd);

@@ -97,6 +97,9 @@ namespace Tests {
             Assert.Contains("text=\"5\" color=(1, 0, 0, 0.75)", Play.Show("Player(Clone)/Canvas/BulletCount"));
             Play.Wait(1.05f);
             Assert.Contains("text=\"6\" color=(1, 1, 0, 0.75)", Play.Show("Player(Clone)/Canvas/BulletCount"));
+            var hits = Play.Find("Hits pool").GetComponentsInChildren<Explosion>();
+            Assert.NotEmpty(hits);
+            Assert.All(hits, h => Assert.True(h.transform.position.z > Play.Player.z + 20));
             var ob = Play.Next();
             Play.Steer(ob.transform.position.x, ob.transform.position.y);
             Play.Wait((ob.transform.position.z - Play.Player.z - 50) / 10);
@@ -142,8 +145,18 @@ namespace Tests {
         [Fact]
         public void GravityPullsBodiesAndTheTunnelPullsStraysBack() {
             Play.Start("Lab");
+            var small = new GameObject("Small gravity");
+            small.SetActive(false);
+            var gravity = small.AddComponent<W1UniversalGravity>();
+            gravity.CacheSize = 2;
+            gravity.enabled = false;
+            small.SetActive(true);
             Play.Wait(1);
             Assert.True(Play.Pos("Ball").x < 19);
+            var ball = Play.Find("Ball").GetComponent<Rigidbody>();
+            var v = ball.velocity;
+            Play.Wait(0.5f);
+            Assert.NotEqual(v, ball.velocity);
             Play.Run();
             Play.Wait(0.5f);
             var rock = Play.Next();
@@ -193,7 +206,7 @@ namespace Tests {
         [Fact]
         public void EscapeAndTheButtonsPauseAndResume() {
             Play.Run();
-            Play.Do("key Escape", "wait 0.1");
+            Play.Do("axis Horizontal 0.1", "key Escape", "wait 0.1", "axis Horizontal 0");
             var z = Play.Player.z;
             Play.Wait(1);
             Assert.Equal(z, Play.Player.z);
@@ -201,6 +214,7 @@ namespace Tests {
             Assert.Contains("is not active", Play.Show("UI/PlayMode"));
             Play.Do("key Escape", "wait 1");
             Assert.True(Play.Player.z > z + 9);
+            Assert.InRange(Play.Player.x, 0, 0.1f);
             Play.Do("click Pause", "wait 1");
             Assert.Equal(z + 10, Play.Player.z, 0);
             Play.Do("click PlayGame", "wait 1");
@@ -218,7 +232,9 @@ namespace Tests {
                 scale = Time.timeScale;
             }
             Assert.InRange(scale, 0.3f, 0.5f);
-            Play.Wait(3);
+            Play.Do("click Pause", "wait 1");
+            Assert.Equal(0, Time.timeScale);
+            Play.Do("click PlayGame", "wait 3");
             Assert.Equal(1f, Time.timeScale);
             Assert.Contains("text=\"Close call!\"", Play.Show("LandMarks pool"));
         }
@@ -337,8 +353,10 @@ namespace Tests {
         public void TextsFollowTheMachinesLanguage() {
             Play.Start();
             Assert.Contains("text=\"Volume\"", Play.Show("UI/Menu/Volume/Label"));
-            var output = Run(Directory.CreateTempSubdirectory().FullName, "es_ES.UTF-8", "show UI/Menu/Volume/Label\n");
+            var output = Run(Directory.CreateTempSubdirectory().FullName, "es_ES.UTF-8",
+                "show UI/Menu/Volume/Label\nclick PlayGame\nwait 2.1\nshow LandMarks pool\n");
             Assert.Contains("text=\"Volumen\"", output);
+            Assert.Contains("text=\"¡Atraviésalo!\"", output);
         }
 
         [Fact]

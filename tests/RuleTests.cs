@@ -46,6 +46,12 @@ namespace Tests {
             var names = Enumerable.Range(0, 16).Select(i => Play.World.Obstacles.GetRandom()).Select(o => o.name).ToList();
             Assert.All(names, n => Assert.Matches("^(Rock|BigRock)", n));
             Assert.Null(Play.World.Obstacles.GetRandom());
+            var mixed = ScriptableObject.CreateInstance<PoolManager>();
+            mixed.Element = new[] { new PoolElement { Prefab = Play.Find("Prefabs/Hit"), Budget = 1 },
+                new PoolElement { Prefab = Play.Find("Prefabs/Rock"), Budget = 1 } };
+            mixed.Build();
+            Assert.Equal("Hit0", mixed.Get(Vector3.zero, Quaternion.identity).name);
+            Assert.Equal("Rock0", mixed.Get(Vector3.zero, Quaternion.identity).name);
         }
 
         [Fact]
@@ -102,6 +108,9 @@ namespace Tests {
             var obstacles = Play.Find("Obstacles pool").GetComponentsInChildren<W1Obstacle>().OrderBy(o => o.transform.position.z).ToList();
             Assert.All(obstacles, o => Assert.Equal(0.5f, o.transform.localScale.x));
             Assert.Equal(16, obstacles[1].transform.position.z - obstacles[0].transform.position.z);
+            var rock = obstacles.First(o => o.name.StartsWith("Rock"));
+            rock.Place(500, 2, 0, 1);
+            Assert.Equal(2, rock.GetComponent<W1Graviton>().Mass);
             Assert.Contains("text=\"0m\\nLevel 200\"", Play.Show("LandMarks pool"));
         }
 

@@ -76,13 +76,13 @@ namespace W1 {
 
 
     public void  Place(float pz, float scale, float vel, int pmul) {
-      // Body properties are recomputed only when the scale changes. Volume is multiplied by the
-      // scale, not set from a base.
+      // Body properties are recomputed only when the scale changes. Volume is the base (scale 1)
+      // volume times the scale.
       if (CurrentScale != scale) {
         Trans.localScale = new Vector3(scale, scale, scale);
+        float  newvol    = Graviton.Volume / CurrentScale * scale;
         CurrentScale     = scale;
 
-        float  newvol    = Graviton.Volume * scale;
         float  newmass   = newvol * Graviton.Density;
 
         Graviton.Volume       = newvol;

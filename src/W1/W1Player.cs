@@ -114,6 +114,8 @@ namespace W1
 
 		void Paused()
 		{
+			Horizontal = Vertical = 0;
+			Fired = false;
 			if(Input.GetKeyDown(KeyCode.Escape))
 				W1UI.Resume();
 		}

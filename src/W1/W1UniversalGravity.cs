@@ -4,8 +4,8 @@ using System.Collections.Generic;
 namespace W1
 {
 	/// <summary>
-	/// Pairwise gravity between registered gravitons. Only the first CacheSize entries take part;
-	/// the static caches are shared by every instance.
+	/// Pairwise gravity between registered gravitons. The static caches are shared by every
+	/// instance and sized by the CacheSize of the last one to wake; only that many entries take part.
 	/// </summary>
 	public class W1UniversalGravity : MonoBehaviour
 	{
@@ -47,8 +47,8 @@ namespace W1
 				Count = Attractors.Count;
 				if(Count == 0)
 					return;
-				if(Count > CacheSize)
-					Count = CacheSize;
+				if(Count > force.Length)
+					Count = force.Length;
 				for(int i=0 ; i<Count ; i++) {	//Rebuild caches
 					force[i] = Vector3.zero;
 					grav[i] = Attractors[i];

@@ -823,6 +823,11 @@ namespace W1 {
 			TimeScaleStep   = 0f;
 			while(TimeScaleStep < 1f) {
 				yield return FrameEndWait;
+				// A pause holds the restore and keeps time stopped until the game resumes.
+				if(Instance.Paused) {
+					Time.timeScale = 0;
+					continue;
+				}
 				// Uses unscaled time so restoring is not itself slowed. Example: speed 0.5 returns
 				// to normal scale in about 2 real seconds.
 				TimeScaleStep	+= Time.unscaledDeltaTime * speed;
