@@ -125,12 +125,11 @@ namespace W1 {
         /// reads the camera and input modes.
         /// </summary>
         void Awake() {
-            Transform localTrans = transform;
 			FrameEndWait			= new WaitForEndOfFrame();
 			GameOverWait			= new WaitForSeconds(1f);
 			Music					= GetComponent<AudioSource>();
 			Instance				= this;
-			PlayerObj				= Instantiate(PlayerPrefab) as GameObject;
+			PlayerObj				= Instantiate(PlayerPrefab);
 			PlayerTrans				= PlayerObj.transform;
 			Player					= PlayerObj.GetComponent<W1Player>();
 			Player.Bullets			= Bullets;
@@ -197,10 +196,6 @@ namespace W1 {
 				itr = 200;
 			}
 			IdleTriggerRate	= 300 - itr;
-			int vl = GameLevel * 5;
-			if(vl > 500) {
-				vl = 500;
-			}
             ObstacleVelocity = level / 18f;
             EnemyVelocity = ObstacleVelocity + 3;
 			// Enemy speed is capped at 10, reached at level 126.
