@@ -146,10 +146,10 @@ namespace W1 {
         Graviton.Body.angularVelocity  = trandir.normalized * 10f;
       }
 
-      // Keeps the obstacle inside ±5: xSize 2 allows x from -4 to 4.
-      float     bmin = 5 - (xSize / 2);
+      // Keeps the obstacle inside ±DistanceFromCenter (5): xSize 2 allows x from -4 to 4.
+      float     bmin = W1World.DistanceFromCenter - (xSize / 2);
       float     x = UnityEngine.Random.Range(-bmin, bmin);
-      bmin = 5 - (ySize / 2);
+      bmin = W1World.DistanceFromCenter - (ySize / 2);
       float     y = UnityEngine.Random.Range(-bmin, bmin);
       Trans.position = new Vector3(x, y, pz);
       Trans.rotation = Quaternion.identity;

@@ -710,7 +710,7 @@ namespace W1 {
 
 		void TutorialPlaceObj(int z, bool lm) {
 			Vector3 pos 			= PlayerTrans.position;
-			Vector2 v				= UnityEngine.Random.insideUnitCircle * 5;
+			Vector2 v				= UnityEngine.Random.insideUnitCircle * DistanceFromCenter;
 			z						+= (int) pos.z;
 			Instantiate(TutorialPoint, new Vector3(v.x, v.y, z), Quaternion.identity);
 			if(lm) {
