@@ -33,7 +33,7 @@ public class DriveStick : AlternativeInput, IDragHandler, IEndDragHandler {
         // then 10, and so on.
         if (Idle) {
             var p = Trans.position - StartPos;
-            var v = p.x;
+            var x = p.x;
             var y = p.y;
             float da;
 
@@ -48,8 +48,8 @@ public class DriveStick : AlternativeInput, IDragHandler, IEndDragHandler {
                 }
 
             float dp;
-            if (Mathf.Abs(v) > 1) {
-                dp = v * 0.5f;
+            if (Mathf.Abs(x) > 1) {
+                dp = x * 0.5f;
                 Horz = Mathf.Clamp(dp, -ScaledRange, ScaledRange) / ScaledRange;
                 }
             else {
