@@ -8,7 +8,7 @@ namespace W1 {
       Trans=transform;
     }
     /// <summary>
-    /// TransitionPoint is used only for the offset, and Center's position is written back
+    /// TransformPoint is used only for the offset, and Center's position is written back
     /// unchanged.
     /// </summary>
     void Update(){
