@@ -79,7 +79,7 @@ namespace W1
 						if(mag > drad) {
 							agg = mag;
 							r = r.normalized;
-							acc = 1f*Vector3.one;
+							acc = Vector3.one;
 						} else
 							agg = 0f;
 					} else {
@@ -96,11 +96,11 @@ namespace W1
 					if(agg != 0) {
 						// A graviton with ApplyForce set and a fixed velocity of zero is not
 						// pushed, except by a wormhole.
-						if((s.ApplyForce && !(s.Velocity==0)) || d.Type==W1GravitonType.Wormhole) {
+						if((s.ApplyForce && s.Velocity!=0) || d.Type==W1GravitonType.Wormhole) {
 							Vector3 f = r*agg*acc.x;
 							force[i] += f;
 						}
-						if((d.ApplyForce && !(d.Velocity==0)) || barrier) {
+						if((d.ApplyForce && d.Velocity!=0) || barrier) {
 							Vector3	f = r*agg*acc.y;
 							force[j] -= f;
 						}
